@@ -464,7 +464,7 @@ namespace mPhoneSchedule
             this.chkUseMonForAllDays.Location = new System.Drawing.Point(8, 200);
             this.chkUseMonForAllDays.Size = new System.Drawing.Size(144, 16);
             this.chkUseMonForAllDays.Text = "Use Monday for all days";
-            this.chkUseMonForAllDays.CheckStateChanged += new System.EventHandler(this.chkUseMonForAllDays_CheckStateChanged);
+            this.chkUseMonForAllDays.CheckedChanged += new System.EventHandler(this.chkUseMonForAllDays_CheckStateChanged);
             // 
             // chkSun
             // 
@@ -472,7 +472,7 @@ namespace mPhoneSchedule
             this.chkSun.Location = new System.Drawing.Point(8, 168);
             this.chkSun.Size = new System.Drawing.Size(80, 16);
             this.chkSun.Text = "Sunday";
-            this.chkSun.CheckStateChanged += new System.EventHandler(this.chkSun_CheckStateChanged);
+            this.chkSun.CheckedChanged += new System.EventHandler(this.chkSun_CheckStateChanged);
             // 
             // chkSat
             // 
@@ -480,7 +480,7 @@ namespace mPhoneSchedule
             this.chkSat.Location = new System.Drawing.Point(8, 144);
             this.chkSat.Size = new System.Drawing.Size(80, 16);
             this.chkSat.Text = "Saturday";
-            this.chkSat.CheckStateChanged += new System.EventHandler(this.chkSat_CheckStateChanged);
+            this.chkSat.CheckedChanged += new System.EventHandler(this.chkSat_CheckStateChanged);
             // 
             // chkFri
             // 
@@ -488,7 +488,7 @@ namespace mPhoneSchedule
             this.chkFri.Location = new System.Drawing.Point(8, 120);
             this.chkFri.Size = new System.Drawing.Size(80, 16);
             this.chkFri.Text = "Friday";
-            this.chkFri.CheckStateChanged += new System.EventHandler(this.chkFri_CheckStateChanged);
+            this.chkFri.CheckedChanged += new System.EventHandler(this.chkFri_CheckStateChanged);
             // 
             // chkThu
             // 
@@ -496,7 +496,7 @@ namespace mPhoneSchedule
             this.chkThu.Location = new System.Drawing.Point(8, 96);
             this.chkThu.Size = new System.Drawing.Size(80, 16);
             this.chkThu.Text = "Thursday";
-            this.chkThu.CheckStateChanged += new System.EventHandler(this.chkThu_CheckStateChanged);
+            this.chkThu.CheckedChanged += new System.EventHandler(this.chkThu_CheckStateChanged);
             // 
             // chkWed
             // 
@@ -504,7 +504,7 @@ namespace mPhoneSchedule
             this.chkWed.Location = new System.Drawing.Point(8, 72);
             this.chkWed.Size = new System.Drawing.Size(80, 16);
             this.chkWed.Text = "Wednesday";
-            this.chkWed.CheckStateChanged += new System.EventHandler(this.chkWed_CheckStateChanged);
+            this.chkWed.CheckedChanged += new System.EventHandler(this.chkWed_CheckStateChanged);
             // 
             // chkTue
             // 
@@ -512,7 +512,7 @@ namespace mPhoneSchedule
             this.chkTue.Location = new System.Drawing.Point(8, 48);
             this.chkTue.Size = new System.Drawing.Size(80, 16);
             this.chkTue.Text = "Tuesday";
-            this.chkTue.CheckStateChanged += new System.EventHandler(this.chkTue_CheckStateChanged);
+            this.chkTue.CheckedChanged += new System.EventHandler(this.chkTue_CheckStateChanged);
             // 
             // lblPhoneOff
             // 
@@ -534,7 +534,7 @@ namespace mPhoneSchedule
             this.chkMon.Location = new System.Drawing.Point(8, 24);
             this.chkMon.Size = new System.Drawing.Size(80, 16);
             this.chkMon.Text = "Monday";
-            this.chkMon.CheckStateChanged += new System.EventHandler(this.chkMon_CheckStateChanged);
+            this.chkMon.CheckedChanged += new System.EventHandler(this.chkMon_CheckStateChanged);
             // 
             // btnDefault
             // 

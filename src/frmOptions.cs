@@ -82,7 +82,7 @@ namespace mPhoneSchedule
             this.chkPINRequired.Location = new System.Drawing.Point(8, 40);
             this.chkPINRequired.Size = new System.Drawing.Size(96, 16);
             this.chkPINRequired.Text = "PIN Required?";
-            this.chkPINRequired.CheckStateChanged += new System.EventHandler(this.chkPINRequired_CheckStateChanged);
+            this.chkPINRequired.CheckedChanged += new System.EventHandler(this.chkPINRequired_CheckStateChanged);
             // 
             // lblConfirmPIN
             // 
