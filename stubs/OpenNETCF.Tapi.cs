@@ -1,6 +1,7 @@
 // Stand-in for the phone's telephony service (OpenNETCF.Tapi over the device's TAPI) and its
 // cellular radio, with only the members frmMain and LineDescriptor use. The simulated phone
-// has two line devices, "Cellular Line" and one other, and one radio, which starts at FULL.
+// has two line devices, "Cellular Line" and a modem, and one radio, which starts at FULL and
+// is reached through the cellular line only.
 // Each call that changes the radio or registers the line prints one line on standard output.
 using System;
 using System.Collections;
@@ -79,6 +80,7 @@ namespace OpenNETCF.Tapi
     public class NativeTapi
     {
         const int LINEERR_INVALLINEHANDLE = unchecked((int)0x8000002B);
+        const int LINEERR_OPERATIONUNAVAIL = unchecked((int)0x80000048);
 
         static Hashtable myOpenLines = new Hashtable();
         static int myLastLine = 0;
@@ -96,17 +98,28 @@ namespace OpenNETCF.Tapi
             myOpenLines.Remove(hLine);
         }
 
+        /// <summary>
+        /// Only the cellular line reaches the radio; 0 for it, an error for any other handle.
+        /// </summary>
+        static int MyRadioLine(IntPtr hLine)
+        {
+            if (!myOpenLines.Contains(hLine))
+                return LINEERR_INVALLINEHANDLE;
+            return (string)myOpenLines[hLine] == Tapi.myLineNames[0] ? 0 : LINEERR_OPERATIONUNAVAIL;
+        }
+
         public static int lineGetEquipmentState(IntPtr hLine, out LINEEQUIPSTATE eqState, out LINERADIOSUPPORT supportLevel)
         {
             eqState = myRadio;
             supportLevel = LINERADIOSUPPORT.ON;
-            return myOpenLines.Contains(hLine) ? 0 : LINEERR_INVALLINEHANDLE;
+            return MyRadioLine(hLine);
         }
 
         public static int lineSetEquipmentState(IntPtr hLine, LINEEQUIPSTATE eqState)
         {
-            if (!myOpenLines.Contains(hLine))
-                return LINEERR_INVALLINEHANDLE;
+            int inResult = MyRadioLine(hLine);
+            if (inResult != 0)
+                return inResult;
             myRadio = eqState;
             Console.WriteLine("TAPI: " + myOpenLines[hLine] + " equipment state " + eqState);
             return 0;
@@ -114,8 +127,9 @@ namespace OpenNETCF.Tapi
 
         public static int lineRegister(IntPtr hLine, LINEREGMODE regMode, string stOperator, LINEOPFORMAT opFormat)
         {
-            if (!myOpenLines.Contains(hLine))
-                return LINEERR_INVALLINEHANDLE;
+            int inResult = MyRadioLine(hLine);
+            if (inResult != 0)
+                return inResult;
             Console.WriteLine("TAPI: " + myOpenLines[hLine] + " registered " + regMode);
             return 0;
         }

@@ -115,9 +115,12 @@ namespace mPhoneSchedule.Tests
 
             Check(myMain, "UseMonForAllDays").Checked = false;
             Assert.Equal(0, Ui.Setting("UseMonForAll"));
-            Assert.False(Check(myMain, "Sun").Checked);
-            Assert.True(Check(myMain, "Sun").Enabled);
-            Assert.Equal(0, Ui.Setting("SunSch"));
+            foreach (string stDay in stDays.Skip(1))
+            {
+                Assert.False(Check(myMain, stDay).Checked);
+                Assert.True(Check(myMain, stDay).Enabled);
+                Assert.Equal(0, Ui.Setting(stDay + "Sch"));
+            }
 
             Box(myMain, "MonOn").Time = new Time(6, 15);
             Box(myMain, "MonOff").Time = new Time(23, 45);
