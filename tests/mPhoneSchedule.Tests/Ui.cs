@@ -75,7 +75,7 @@ namespace mPhoneSchedule.Tests
             return myMain;
         }
 
-        public static void Pump(Func<bool> done)
+        static void Pump(Func<bool> done)
         {
             DateTime dtUntil = DateTime.UtcNow.AddSeconds(10);
             while (!done() && DateTime.UtcNow < dtUntil)
