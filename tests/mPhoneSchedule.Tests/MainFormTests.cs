@@ -67,12 +67,14 @@ namespace mPhoneSchedule.Tests
         {
             Ui.Install();
             frmMain myMain = Ui.Start();
-            myMain.Visible = false;
+            myMain.WindowState = FormWindowState.Minimized;
+            Ui.Pump(() => myMain.WindowState == FormWindowState.Minimized);
 
             typeof(NotifyIcon).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(TrayIcon(myMain), new object[] { EventArgs.Empty });
+            Ui.Pump(() => myMain.WindowState == FormWindowState.Normal);
 
-            Assert.True(myMain.Visible);
+            Assert.Equal(FormWindowState.Normal, myMain.WindowState);
         }
 
         [Fact]

@@ -75,7 +75,7 @@ namespace mPhoneSchedule.Tests
             return myMain;
         }
 
-        static void Pump(Func<bool> done)
+        public static void Pump(Func<bool> done)
         {
             DateTime dtUntil = DateTime.UtcNow.AddSeconds(10);
             while (!done() && DateTime.UtcNow < dtUntil)
