@@ -167,7 +167,7 @@ namespace mPhoneSchedule
         OpenNETCF.Tapi.Call call;
 
     /// <summary>
-    /// stArg is the first command-line argument, or empty. CeRunAppAtTime relaunches pass "-h".
+    /// stArg is the first command-line argument, or empty.
     /// </summary>
     public frmMain(string stArg)
 		{			
@@ -602,12 +602,9 @@ namespace mPhoneSchedule
 
         private void frmMain_Load(object sender, System.EventArgs e)
         {
-              // CodeBase gives the path of the running assembly. It is wrapped in double quotes so
-              // a path with spaces stays one token, and " -h" is appended. This full string is
-              // what CeRunAppAtTime relaunches, so the relaunched process gets "-h" as its first
-              // argument, which Main stores in stSwitch.
+              // CodeBase gives the path of the running assembly. CeRunAppAtTime takes the
+              // application name alone and passes its own argument to the relaunched process.
               stAppPath = Assembly.GetExecutingAssembly().GetName().CodeBase.ToString();
-              stAppPath = "\"" + stAppPath + "\" -h";
 
             tapi = new Tapi();
             tapi.Initialize();
@@ -1416,7 +1413,6 @@ namespace mPhoneSchedule
             {
                 MessageBox.Show("Missing registry key. Please re-install software.", "mPhoneSchedule", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
             }
-            myRegistry.CloseKey(inResult);
         }
 
         /// <summary>
@@ -2481,23 +2477,31 @@ namespace mPhoneSchedule
                 if (Convert.ToBoolean(inUnlock) == true)
                 { 
                     IntPtr hSim;
-                    // SimInitialize returns zero on success. Any other value is reported as an
-                    // exception, and in that case SimDeinitialize is not reached.
+                    // SimInitialize returns zero on success. Any other value is reported, the
+                    // unlock is skipped and SimDeinitialize is not reached.
                     IntPtr inSimResult = SimInitialize(IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, out hSim);
                     if (inSimResult != IntPtr.Zero)
                     {
-                        throw new Exception("Could not initialize SIM");
+                        MessageBox.Show("Could not initialize SIM.", "mPhoneSchedule", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     }
-                    // Exceptions from the unlock call are swallowed so that SimDeinitialize always
-                    // runs on the handle opened above.
-                    try
+                    else
                     {
-                        inSimResult = SimUnlockPhone(hSim, stSimPin, "");
+                        // Exceptions from the unlock call are swallowed so that SimDeinitialize
+                        // always runs on the handle opened above; they count as a failed unlock.
+                        inSimResult = new IntPtr(-1);
+                        try
+                        {
+                            inSimResult = SimUnlockPhone(hSim, stSimPin, "");
+                        }
+                        catch
+                        {
+                        }
+                        SimDeinitialize(hSim);
+                        if (inSimResult != IntPtr.Zero)
+                        {
+                            MessageBox.Show("Could not unlock SIM. Please check the PIN in Options.", "mPhoneSchedule", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                        }
                     }
-                    catch
-                    {
-                    }
-                    SimDeinitialize(hSim);
                 }
   
                 //bring the line back

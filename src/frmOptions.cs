@@ -185,7 +185,6 @@ namespace mPhoneSchedule
 			{
 				MessageBox.Show("Missing registry key. Please re-install software.", "mPhoneSchedule", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 			}
-			myRegistry.CloseKey(hKey);
 		}
 
 		private void frmOptions_Load(object sender, System.EventArgs e)

@@ -34,7 +34,7 @@ namespace mPhoneSchedule.Tests
 
         static void AssertWakeUp(DateTime dtTime)
         {
-            Assert.EndsWith("mPhoneSchedule.exe\" -h at " + dtTime.ToString("yyyy-MM-dd HH:mm"), Ui.LastWakeUp());
+            Assert.EndsWith("mPhoneSchedule.exe at " + dtTime.ToString("yyyy-MM-dd HH:mm"), Ui.LastWakeUp());
         }
 
         static NotifyIcon TrayIcon(frmMain main)
@@ -209,6 +209,21 @@ namespace mPhoneSchedule.Tests
             Check(myMain, "Mon").Checked = false;
             Ui.Call(myMain, "Timer_Tick");
             Assert.Equal(LINEEQUIPSTATE.MINIMUM, Ui.Radio(myMain));
+
+            // A SIM that fails to initialize is reported and the switch-on stands.
+            using (RegistryKey myKey = Registry.LocalMachine.OpenSubKey(Ui.stAppKey, true))
+                myKey.SetValue("PINRequired", 1);
+            Check(myMain, "Mon").Checked = true;
+            Environment.SetEnvironmentVariable("SIM_INIT_FAILS", "1");
+            try
+            {
+                Assert.Equal("Could not initialize SIM.", Ui.Answer(DialogResult.OK, () => Ui.Call(myMain, "Timer_Tick")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SIM_INIT_FAILS", null);
+            }
+            Assert.Equal(LINEEQUIPSTATE.FULL, Ui.Radio(myMain));
         }
 
         [Fact]
