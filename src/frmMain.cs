@@ -841,17 +841,12 @@ namespace mPhoneSchedule
                           int wHour4 = 0;
                           int wMinute4 = 0;
 
-                          bool bChecked = false;
-                          int inHour = System.DateTime.Now.Hour;
-                          int inMinute = System.DateTime.Now.Minute;
-
                           // Each case takes today's on/off times into slots 1 and 2 and the
                           // following day's into slots 3 and 4. Saturday wraps to Sunday, and
                           // Sunday pairs with Monday.
                           switch (inDayOfWeek)
                           {
                             case 0:   //Sunday
-                              bChecked = Convert.ToBoolean(chkSun.Checked);
                               wHour1 = tbxSunOn.Time.Hours;
                               wMinute1 = tbxSunOn.Time.Minutes;
                               wHour2 = tbxSunOff.Time.Hours;
@@ -862,7 +857,6 @@ namespace mPhoneSchedule
                               wMinute4 = tbxMonOff.Time.Minutes;
                               break;	
                             case 1:	//Monday
-                              bChecked = Convert.ToBoolean(chkMon.Checked);
                               wHour1 = tbxMonOn.Time.Hours;
                               wMinute1 = tbxMonOn.Time.Minutes;
                               wHour2 = tbxMonOff.Time.Hours;
@@ -873,7 +867,6 @@ namespace mPhoneSchedule
                               wMinute4 = tbxTueOff.Time.Minutes;
                               break;	
                             case 2:	//Tuesday
-                              bChecked = Convert.ToBoolean(chkTue.Checked);
                               wHour1 = tbxTueOn.Time.Hours;
                               wMinute1 = tbxTueOn.Time.Minutes;
                               wHour2 = tbxTueOff.Time.Hours;
@@ -884,7 +877,6 @@ namespace mPhoneSchedule
                               wMinute4 = tbxWedOff.Time.Minutes;
                               break;	
                             case 3:	//Wednesday
-                              bChecked = Convert.ToBoolean(chkWed.Checked);
                               wHour1 = tbxWedOn.Time.Hours;
                               wMinute1 = tbxWedOn.Time.Minutes;
                               wHour2 = tbxWedOff.Time.Hours;
@@ -895,7 +887,6 @@ namespace mPhoneSchedule
                               wMinute4 = tbxThuOff.Time.Minutes;
                               break;	
                             case 4:	//Thursday
-                              bChecked = Convert.ToBoolean(chkThu.Checked);
                               wHour1 = tbxThuOn.Time.Hours;
                               wMinute1 = tbxThuOn.Time.Minutes;
                               wHour2 = tbxThuOff.Time.Hours;
@@ -906,7 +897,6 @@ namespace mPhoneSchedule
                               wMinute4 = tbxFriOff.Time.Minutes;
                               break;
                            case 5:	//	Friday
-                              bChecked = Convert.ToBoolean(chkFri.Checked);
                               wHour1 = tbxFriOn.Time.Hours;
                               wMinute1 = tbxFriOn.Time.Minutes;
                               wHour2 = tbxFriOff.Time.Hours;
@@ -917,7 +907,6 @@ namespace mPhoneSchedule
                               wMinute4 = tbxSatOff.Time.Minutes;
                               break;	
                            case 6:	//Saturday
-                              bChecked = Convert.ToBoolean(chkSat.Checked);
                               wHour1 = tbxSatOn.Time.Hours;
                               wMinute1 = tbxSatOn.Time.Minutes;
                               wHour2 = tbxSatOff.Time.Hours;
@@ -939,7 +928,7 @@ namespace mPhoneSchedule
                               stTime.wDay = Convert.ToUInt16(System.DateTime.Now.Day);
                               stTime.wHour = Convert.ToUInt16(wHour1);
                               stTime.wMinute = Convert.ToUInt16(wMinute1);
-                              stTime.wSecond = Convert.ToUInt16(0);
+                              stTime.wSecond = 0;
                               stTime.wMilliseconds = 0;
 
                               // Times are compared as minutes since midnight. For example, 07:30
@@ -954,7 +943,7 @@ namespace mPhoneSchedule
                               stTimeOff.wDay = Convert.ToUInt16(System.DateTime.Now.Day);
                               stTimeOff.wHour = Convert.ToUInt16(wHour2);
                               stTimeOff.wMinute = Convert.ToUInt16(wMinute2);
-                              stTimeOff.wSecond = Convert.ToUInt16(0);
+                              stTimeOff.wSecond = 0;
                               stTimeOff.wMilliseconds = 0;
 
                               // AddDays(1) carries month and year over correctly. On 31 December
@@ -970,7 +959,7 @@ namespace mPhoneSchedule
                               stTime2.wDay = Convert.ToUInt16(tomorrow.Day);
                               stTime2.wHour = Convert.ToUInt16(wHour3);
                               stTime2.wMinute = Convert.ToUInt16(wMinute3);
-                              stTime2.wSecond = Convert.ToUInt16(0);
+                              stTime2.wSecond = 0;
                               stTime2.wMilliseconds = 0;
 
                               int wTotalMin3 = ( wHour3 * 60) + wMinute3;
@@ -983,7 +972,7 @@ namespace mPhoneSchedule
                               stTimeOff2.wDay = Convert.ToUInt16(tomorrow.Day);
                               stTimeOff2.wHour = Convert.ToUInt16(wHour4);
                               stTimeOff2.wMinute = Convert.ToUInt16(wMinute4);
-                              stTimeOff2.wSecond = Convert.ToUInt16(0);
+                              stTimeOff2.wSecond = 0;
                               stTimeOff2.wMilliseconds = 0;
 
                               int wTotalMin4 = (wHour4 * 60) + wMinute4;
@@ -1630,80 +1619,55 @@ namespace mPhoneSchedule
             switch (inDayOfWeek)
             {
                 case 0:		//Sunday
-                    bChecked = Convert.ToBoolean(chkSun.Checked);
+                    bChecked = chkSun.Checked;
                     wHour1 = tbxSunOn.Time.Hours;
                     wMinute1 = tbxSunOn.Time.Minutes;
                     wHour2 = tbxSunOff.Time.Hours;
                     wMinute2 = tbxSunOff.Time.Minutes;
                     break;	
                 case 1:	//Monday
-                    bChecked = Convert.ToBoolean(chkMon.Checked);
+                    bChecked = chkMon.Checked;
                     wHour1 = tbxMonOn.Time.Hours;
                     wMinute1 = tbxMonOn.Time.Minutes;
                     wHour2 = tbxMonOff.Time.Hours;
                     wMinute2 = tbxMonOff.Time.Minutes;
                     break;	
                 case 2:	//Tuesday
-                    bChecked = Convert.ToBoolean(chkTue.Checked);
+                    bChecked = chkTue.Checked;
                     wHour1 = tbxTueOn.Time.Hours;
                     wMinute1 = tbxTueOn.Time.Minutes;
                     wHour2 = tbxTueOff.Time.Hours;
                     wMinute2 = tbxTueOff.Time.Minutes;
                     break;	
                 case 3:	//Wednesday
-                    bChecked = Convert.ToBoolean(chkWed.Checked);
+                    bChecked = chkWed.Checked;
                     wHour1 = tbxWedOn.Time.Hours;
                     wMinute1 = tbxWedOn.Time.Minutes;
                     wHour2 = tbxWedOff.Time.Hours;
                     wMinute2 = tbxWedOff.Time.Minutes;
                     break;	
                 case 4:	//Thursday
-                    bChecked = Convert.ToBoolean(chkThu.Checked);
+                    bChecked = chkThu.Checked;
                     wHour1 = tbxThuOn.Time.Hours;
                     wMinute1 = tbxThuOn.Time.Minutes;
                     wHour2 = tbxThuOff.Time.Hours;
                     wMinute2 = tbxThuOff.Time.Minutes;
                     break;	
                 case 5:	//Friday
-                    bChecked = Convert.ToBoolean(chkFri.Checked);
+                    bChecked = chkFri.Checked;
                     wHour1 = tbxFriOn.Time.Hours;
                     wMinute1 = tbxFriOn.Time.Minutes;
                     wHour2 = tbxFriOff.Time.Hours;
                     wMinute2 = tbxFriOff.Time.Minutes;
                     break;	
                 case 6:	//Saturday
-                    bChecked = Convert.ToBoolean(chkSat.Checked);
+                    bChecked = chkSat.Checked;
                     wHour1 = tbxSatOn.Time.Hours;
                     wMinute1 = tbxSatOn.Time.Minutes;
                     wHour2 = tbxSatOff.Time.Hours;
                     wMinute2 = tbxSatOff.Time.Minutes;
                     break;	
             }
-
-            SystemTime stTime = new SystemTime(); 
-            stTime.wYear = Convert.ToUInt16(System.DateTime.Now.Year);
-            stTime.wMonth = Convert.ToUInt16(System.DateTime.Now.Month);
-            stTime.wDayOfWeek = Convert.ToUInt16(System.DateTime.Now.DayOfWeek);
-            stTime.wDay = Convert.ToUInt16(System.DateTime.Now.Day);
-            stTime.wHour = Convert.ToUInt16(wHour1);
-            stTime.wMinute = Convert.ToUInt16(wMinute1);
-            stTime.wSecond = Convert.ToUInt16(0);
-            stTime.wMilliseconds = 0;
-
-            //Time 2 is set
-            SystemTime stTimeOff = new SystemTime(); 
-            stTimeOff.wYear = Convert.ToUInt16(System.DateTime.Now.Year);
-            stTimeOff.wMonth = Convert.ToUInt16(System.DateTime.Now.Month);
-            stTimeOff.wDayOfWeek = Convert.ToUInt16(System.DateTime.Now.DayOfWeek);
-            stTimeOff.wDay = Convert.ToUInt16(System.DateTime.Now.Day);
-            stTimeOff.wHour = Convert.ToUInt16(wHour2);
-            stTimeOff.wMinute = Convert.ToUInt16(wMinute2);
-            stTimeOff.wSecond = Convert.ToUInt16(0);
-            stTimeOff.wMilliseconds = 0;
-
-            // These two values repeat inHour and inMinute and take no part in the checks below.
-            int pickerOnTime = System.DateTime.Now.Hour;
-            int pickerOffTime = System.DateTime.Now.Minute;
 
             // A day whose checkbox is cleared never switches the radio, though the wake-up below
             // is still re-armed.
