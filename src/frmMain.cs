@@ -594,7 +594,7 @@ namespace mPhoneSchedule
 
             // With no arguments, stArg stays empty rather than null.
             if (stArgArray.Length > 0) {
-                stArg = stArgArray[0].ToString();
+                stArg = stArgArray[0];
             }
 
 			Application.Run(new frmMain(stArg));
@@ -604,7 +604,7 @@ namespace mPhoneSchedule
         {
               // CodeBase gives the path of the running assembly. CeRunAppAtTime takes the
               // application name alone and passes its own argument to the relaunched process.
-              stAppPath = Assembly.GetExecutingAssembly().GetName().CodeBase.ToString();
+              stAppPath = Assembly.GetExecutingAssembly().GetName().CodeBase;
 
             tapi = new Tapi();
             tapi.Initialize();
@@ -618,13 +618,12 @@ namespace mPhoneSchedule
                 tapi.GetDevCaps(iLine, out devCaps);
                 if (devCaps.LineName =="Cellular Line")
                 {
-                    int lineID = iLine;
                     // Voice and data-modem media modes with monitor and owner privileges are
                     // requested together. This opened line's handle is what lineGetEquipmentState,
                     // lineSetEquipmentState and lineRegister act on later.
                     LINEMEDIAMODE mediaModes = LINEMEDIAMODE.INTERACTIVEVOICE | 
                         LINEMEDIAMODE.DATAMODEM;
-                    line = tapi.CreateLine(lineID, mediaModes, 
+                    line = tapi.CreateLine(iLine, mediaModes, 
                         LINECALLPRIVILEGE.MONITOR |
                         LINECALLPRIVILEGE.OWNER);
                 }
@@ -2403,14 +2402,13 @@ namespace mPhoneSchedule
         /// </summary>
         private void mnuToolsPhoneOn_Click(object sender, System.EventArgs e)
         {       
-            OpenNETCF.Tapi.LINEEQUIPSTATE eqState = new LINEEQUIPSTATE();
-            OpenNETCF.Tapi.LINERADIOSUPPORT supportLevel = new LINERADIOSUPPORT();
+            OpenNETCF.Tapi.LINEEQUIPSTATE eqState;
+            OpenNETCF.Tapi.LINERADIOSUPPORT supportLevel;
 
             OpenNETCF.Tapi.NativeTapi.lineGetEquipmentState(line.hLine, out eqState, out supportLevel);
 
-            // Equipment states are compared by their enum names. Any state other than FULL counts
-            // as off and leads to the switch-on below.
-            if (eqState.ToString() != OpenNETCF.Tapi.LINEEQUIPSTATE.FULL.ToString() )
+            // Any equipment state other than FULL counts as off and leads to the switch-on below.
+            if (eqState != OpenNETCF.Tapi.LINEEQUIPSTATE.FULL)
             {
 
                 // Read the stored SIM PIN
@@ -2420,11 +2418,9 @@ namespace mPhoneSchedule
                 // The PIN is only read when the application key opens.
                 if (inAppKey != 0)
                 {
-                    string stHash;
                     inUnlock = myRegistry.ReadDWord(inAppKey, "PINRequired");
                     string stSIM = myRegistry.ReadString(inAppKey, "PIN");
-                    stHash = myRegistration.UnHash(stSIM);
-                    stSimPin = stHash.Trim();
+                    stSimPin = myRegistration.UnHash(stSIM).Trim();
                     myRegistry.CloseKey(inAppKey);
                 }
                 else
@@ -2481,13 +2477,13 @@ namespace mPhoneSchedule
         private void mnuToolsPhoneOff_Click(object sender, System.EventArgs e)
         {
      
-            OpenNETCF.Tapi.LINEEQUIPSTATE eqState = new LINEEQUIPSTATE();
-            OpenNETCF.Tapi.LINERADIOSUPPORT supportLevel= new LINERADIOSUPPORT();
+            OpenNETCF.Tapi.LINEEQUIPSTATE eqState;
+            OpenNETCF.Tapi.LINERADIOSUPPORT supportLevel;
 
             OpenNETCF.Tapi.NativeTapi.lineGetEquipmentState(line.hLine, out eqState, out supportLevel);
 
             //Check it actually is on
-            if (eqState.ToString()== OpenNETCF.Tapi.LINEEQUIPSTATE.FULL.ToString())
+            if (eqState == OpenNETCF.Tapi.LINEEQUIPSTATE.FULL)
             {
                 // MINIMUM is the lowest equipment state; the line handle stays open for a later
                 // switch-on.

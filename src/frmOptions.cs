@@ -199,8 +199,8 @@ namespace mPhoneSchedule
 				this.chkPINRequired.Checked = Convert.ToBoolean(pinRequired);
 				if (chkPINRequired.Checked)
 				{
-					this.txtEnterPIN.Text = Convert.ToString(plainPIN);
-					this.txtConfirmPIN.Text = Convert.ToString(plainPIN);
+					this.txtEnterPIN.Text = plainPIN;
+					this.txtConfirmPIN.Text = plainPIN;
 				}
 				myRegistry.CloseKey(hKey2);
 			}
