@@ -808,8 +808,8 @@ namespace mPhoneSchedule
 
         private void mnuToolsRegistration_Click(object sender, System.EventArgs e)
         {
-            Form registractionForm = new frmRegistration();
-            registractionForm.Show();
+            Form registrationForm = new frmRegistration();
+            registrationForm.Show();
         }
 
         private void mnuHelpAbout_Click(object sender, System.EventArgs e)
@@ -1029,8 +1029,6 @@ namespace mPhoneSchedule
         {
             //-------------------------------------------------------------------
             uint inResult;
-            // This local path must stay equal to frmMain.stAppKey, which the other handlers use.
-            string stAppKey = "\\Software\\EvveRix.co.uk\\mPhoneSch";
             string stHostKey = "HKLM";
 
             string stSetting = "";
@@ -1123,7 +1121,6 @@ namespace mPhoneSchedule
         {
             //--------------------------------------------
             uint inResult;
-            string stAppKey = "\\Software\\EvveRix.co.uk\\mPhoneSch";
             string stHostKey = "HKLM";
             string stSetting = "";
             int inSetting = 0;

@@ -189,11 +189,11 @@ namespace mPhoneSchedule
 
 		private void frmOptions_Load(object sender, System.EventArgs e)
 		{
-			uint hKey2 = myRegistry.OpenKey("HKLM",stAppKey);
-			if (hKey2 != 0)
+			uint hKey = myRegistry.OpenKey("HKLM",stAppKey);
+			if (hKey != 0)
 			{
-				int pinRequired = myRegistry.ReadDWord(hKey2, "PINRequired");
-				string regHashedPIN = myRegistry.ReadString(hKey2, "PIN");
+				int pinRequired = myRegistry.ReadDWord(hKey, "PINRequired");
+				string regHashedPIN = myRegistry.ReadString(hKey, "PIN");
 				string plainPIN = myRegistration.UnHash(regHashedPIN);
 				
 				this.chkPINRequired.Checked = Convert.ToBoolean(pinRequired);
@@ -202,7 +202,7 @@ namespace mPhoneSchedule
 					this.txtEnterPIN.Text = plainPIN;
 					this.txtConfirmPIN.Text = plainPIN;
 				}
-				myRegistry.CloseKey(hKey2);
+				myRegistry.CloseKey(hKey);
 			}
 			else
 			{
